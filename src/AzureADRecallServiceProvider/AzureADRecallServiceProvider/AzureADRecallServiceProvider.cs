@@ -61,7 +61,7 @@ namespace Pelvevel.Messaging.RecallService
                 logger.DebugLvl(TAG, 4, "Recalling item of original path [{0}]", azureADRecallParameter.OriginalPath);
             }
 
-            string pfilePath = recallDir + "\\" + azureADRecallParameter.OriginalFileName;
+            string pfilePath = recallDir + Path.DirectorySeparatorChar + azureADRecallParameter.OriginalFileName;
 
             string fullRecallDir = Path.TrimEndingDirectorySeparator(Path.GetFullPath(recallDir)) + Path.DirectorySeparatorChar;
             if (!Path.GetFullPath(pfilePath).StartsWith(fullRecallDir, StringComparison.OrdinalIgnoreCase))
@@ -104,7 +104,7 @@ namespace Pelvevel.Messaging.RecallService
                 }
             }
 
-            pfilePath = recallDir + "\\" + azureADRecallParameter.OriginalFileName;
+            pfilePath = recallDir + Path.DirectorySeparatorChar + azureADRecallParameter.OriginalFileName;
             if (!string.IsNullOrEmpty(azureADRecallParameter.FileGuid))
             {
                 logger.DebugLvl(TAG, 2, "Recall item of fileGuid [{0}] succeeded", azureADRecallParameter.FileGuid);

@@ -1,0 +1,6 @@
+namespace Pelvevel.Messaging.RecallService
+{
+    public interface IRestoreResult
+    {
+    }
+}
