@@ -6,7 +6,7 @@
 int RecallInterface_Retrieve(const char *evMgrCClient, const char *userGUID, const char *inSourcePath,
                              const char *inDestinationPath, int inCommCellID, int inAppType,
                              const char *originalPath, int isGuid, const char *appGuid, int appId,
-                             const char *clientName_required_arg, char *outFailureReason,
+                             const char *evMgrCClientName, char *outFailureReason,
                              int bSkipIndexLookup, int recallReqOptions)
 {
     char storePath[4096];

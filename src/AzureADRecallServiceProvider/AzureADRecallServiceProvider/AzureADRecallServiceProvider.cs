@@ -27,7 +27,7 @@ namespace Pelvevel.Messaging.RecallService
                 bool isGuid,
                 string appGuid,
                 int appId,
-                string clientName_required_arg,
+                string evMgrCClientName,
                 StringBuilder outFailureReason,
                 bool bSkipIndexLookup = false,
                 int recallReqOptions = 0);
